@@ -57,11 +57,17 @@ namespace cmdsbs
 				cmd=args[0]+"|"+args[1];
 			}
 			XMLFunctions xml=new XMLFunctions(true);
-			// The window handle is read from the settings file, so the message goes to whatever
-			// handle the manager last stored there.
-			win=xml.GetHandle();
-			xml.SetCommand(cmd);
-			xml.Write();
+			try
+			{
+				// The window handle is read from the settings file, so the message goes to whatever
+				// handle the manager last stored there.
+				win=xml.GetHandle();
+				xml.SetCommand(cmd);
+			}
+			finally
+			{
+				xml.Write();
+			}
 			// The file is written and closed before signalling, so the manager reads the new
 			// command.
 			Win32.SendNotifyMessage((IntPtr)win,msgSBS,IntPtr.Zero,IntPtr.Zero);
